@@ -13,6 +13,8 @@ public partial class App : Application
             e.Args[0] == "--apply-launcher-update" &&
             int.TryParse(e.Args[3], out var waitPid))
         {
+            // WPF opens StartupUri after OnStartup returns, so the updater clears it first.
+            StartupUri = null;
             await LauncherUpdateService.ApplyUpdateAsync(e.Args[1], e.Args[2], waitPid);
             Shutdown();
             return;
