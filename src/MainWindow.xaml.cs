@@ -406,7 +406,9 @@ public partial class MainWindow : Window, INotifyPropertyChanged
         catch (Exception ex)
         {
             // Falls back to reading the installed version directly. Play then depends only on
-            // whether the game can launch.
+            // whether the game can launch. The earlier result is dropped, so no stale file list
+            // can be installed.
+            _currentCheckResult = null;
             var local = await _patchService.TryReadInstalledVersionAsync(_settings);
             LocalVersionText = local ?? "Not installed";
             LatestVersionText = "Unavailable";
