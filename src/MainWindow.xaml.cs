@@ -12,12 +12,12 @@ using WinForms = System.Windows.Forms;
 
 namespace Launcher;
 
+/// <summary>
+/// The window is its own data context, and every bound property goes through SetField, so
+/// bindings only refresh on real changes.
+/// </summary>
 public partial class MainWindow : Window, INotifyPropertyChanged
 {
-    /// <summary>
-    /// The window is its own data context, and every bound property goes through SetField, so
-    /// bindings only refresh on real changes.
-    /// </summary>
     private readonly LaunchService _launchService;
     private readonly NewsService _newsService;
     private readonly PatchService _patchService;
